@@ -1,0 +1,34 @@
+using System;
+
+namespace EVDANO.Common.Crypto
+{
+    public sealed class DefaultCryptoStratage : CryptoStratage
+    {
+        private string key = "YOUR_CRYPTO_KEY";
+
+        public override bool CanRevert
+        {
+            get { return true; }
+        }
+
+        public override string Encrypt(string plain)
+        {
+            return DESHelper.Encrypt(plain, key);
+        }
+
+        public override string Decrypt(string crypted)
+        {
+            return DESHelper.Decrypt(crypted, key);
+        }
+
+        public override byte[] Decrypt(byte[] src)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override byte[] Encrypt(byte[] src)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

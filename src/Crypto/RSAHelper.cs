@@ -1,0 +1,8 @@
+using System.Security.Cryptography;
+
+namespace EVDANO.Common.Crypto
+{
+    internal class RSAHelper
+    {
+    }
+}

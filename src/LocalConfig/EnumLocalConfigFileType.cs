@@ -1,0 +1,8 @@
+namespace EVDANO.Common.LocalConfig
+{
+    public enum EnumLocalConfigFileType
+    {
+        XML,
+        INI
+    }
+}

@@ -1,0 +1,6 @@
+namespace EVDANO.Common.LocalConfig
+{
+    public class LocalConfigItemManager
+    {
+    }
+}

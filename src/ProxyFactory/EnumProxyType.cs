@@ -1,0 +1,7 @@
+namespace EVDANO.Common.ProxyFactory
+{
+    public enum EnumProxyType
+    {
+        WebService, NetDLL
+    }
+}
