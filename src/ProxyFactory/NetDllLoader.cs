@@ -21,7 +21,11 @@ namespace EVDANO.Common.ProxyFactory
         /// <param name="dllFullPath">.net dll的完整路径</param>
         public NetDllLoader(string dllFullPath)
         {
-
+            // 新的AppDomain从本库所在目录查找EVDANO.Common
+            AppDomainSetup setup = new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(typeof(NetDllLoader).Assembly.Location) };
+            appDomain = AppDomain.CreateDomain("NetDllLoader_" + dllFullPath, null, setup);
+            Invoker = (NetDllInvokeProxy)appDomain.CreateInstanceAndUnwrap(typeof(NetDllInvokeProxy).Assembly.FullName, typeof(NetDllInvokeProxy).FullName);
+            Invoker.Load(dllFullPath);
         }
 
         /// <summary>
