@@ -6,7 +6,7 @@ namespace EVDANO.Common.LocalConfig
     {
         public static LocalConfigNode Load(string filePath)
         {
-            return Load(filePath, null);
+            return Load(filePath, "/*");
         }
 
         public static LocalConfigNode Load(string filePath, string xpath)
