@@ -502,7 +502,7 @@ namespace EVDANO.Common
 
         public void RemoveRecordAt(int recordIndex)
         {
-            this.table.removeColumnAt(recordIndex);
+            this.table.removeRecordAt(recordIndex);
             this.header.NumRecord --;
         }
 

@@ -45,6 +45,7 @@ namespace EVDANO.Common
         public DbfTable(int numRecord)
         {
             NumColumns = MyDbfModel.column.Length;
+            NumRecord = numRecord;
             this.columns = new List<string>();
             foreach (string col in MyDbfModel.column)
             {
@@ -504,7 +505,7 @@ namespace EVDANO.Common
         /// <returns>数据的克隆</returns>
         public object[] recordCopy(int recordIndex)
         {
-            object[] os = new string[NumColumns];
+            object[] os = new object[NumColumns];
             for (int i = 0; i < NumColumns; i++)
             {
                 os[i] = records[recordIndex][i];
