@@ -24,7 +24,7 @@ namespace EVDANO.Common
                 harDrivID = lsHardDriID[0];
             }
             //序列号由过期日期加密生成
-            string sn = expiredDate.ToString("yyyy-mm-dd");
+            string sn = expiredDate.ToString("yyyy-MM-dd");
             return DESHelper.Encrypt(sn,key);
         }
 
