@@ -55,26 +55,10 @@ namespace EVDANO.Common.Crypto
         {
             using (DESCryptoServiceProvider des = new DESCryptoServiceProvider())
             {
-                byte[] inputByteArray = Encoding.ASCII.GetBytes(toEncrypt);
-                byte[] keyByteArray = new byte[8];
+                byte[] inputByteArray = Encoding.UTF8.GetBytes(toEncrypt);
 
                 des.Mode = mode;
-                if (sKey.Length >= 8)
-                {
-                    keyByteArray = UTF8Encoding.UTF8.GetBytes(sKey.Substring(0, 8));
-                }
-                else
-                {
-                    byte[] temp = UTF8Encoding.UTF8.GetBytes(sKey);
-                    if (temp.Length <= keyByteArray.Length)
-                    {
-                        for (int i = 0; i < temp.Length; i++)
-                        {
-                            keyByteArray[i] = temp[i];
-                        }
-                    }
-                }
-                des.Key = keyByteArray;
+                des.Key = GetKey(sKey);
                 des.IV = new byte[8];
                 MemoryStream ms;
                 using (ms = new System.IO.MemoryStream())
@@ -110,16 +94,7 @@ namespace EVDANO.Common.Crypto
                 using (DESCryptoServiceProvider des = new DESCryptoServiceProvider())
                 {
                     des.Mode = mode;
-                    byte[] keyByteArray;
-                    if (sKey.Length >= 8)
-                    {
-                        keyByteArray = Encoding.ASCII.GetBytes(sKey.Substring(0, 8));
-                    }
-                    else
-                    {
-                        keyByteArray = Encoding.ASCII.GetBytes(sKey.PadRight(8));//PadRight为空时填充8位
-                    }
-                    des.Key = keyByteArray;
+                    des.Key = GetKey(sKey);
                     des.IV = new Byte[8];
 
                     MemoryStream ms = new System.IO.MemoryStream();
@@ -140,6 +115,30 @@ namespace EVDANO.Common.Crypto
             {
                 throw;
             }
+        }
+
+        /// <summary>
+        /// 加密和解密共用的8字节密钥：取前8个字符，不足8字节时以0补足
+        /// </summary>
+        private static byte[] GetKey(string sKey)
+        {
+            byte[] keyByteArray = new byte[8];
+            if (sKey.Length >= 8)
+            {
+                keyByteArray = UTF8Encoding.UTF8.GetBytes(sKey.Substring(0, 8));
+            }
+            else
+            {
+                byte[] temp = UTF8Encoding.UTF8.GetBytes(sKey);
+                if (temp.Length <= keyByteArray.Length)
+                {
+                    for (int i = 0; i < temp.Length; i++)
+                    {
+                        keyByteArray[i] = temp[i];
+                    }
+                }
+            }
+            return keyByteArray;
         }
 
         public static string Encrypt(string toEncrypt, string sKey)
