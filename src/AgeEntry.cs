@@ -241,8 +241,8 @@ namespace EVDANO.Common
                 return entry;
             }
 
-            // Fields are subtracted one by one, then borrowed from the next larger unit; a
-            // borrowed month always counts as 30 days.
+            // Fields are subtracted one by one, then borrowed from the next larger unit, smallest
+            // first; a borrowed month always counts as 30 days.
             int year = now.Year - dateBorn.Year;
             int month = now.Month - dateBorn.Month;
             int day = now.Day - dateBorn.Day;
@@ -250,10 +250,20 @@ namespace EVDANO.Common
             int minute = now.Minute - dateBorn.Minute;
             int second = now.Second - dateBorn.Second;
 
-            if (month < 0)
+            if (second < 0)
             {
-                year -= 1;
-                month += 12;
+                minute -= 1;
+                second += 60;
+            }
+            if (minute < 0)
+            {
+                hour -= 1;
+                minute += 60;
+            }
+            if (hour < 0)
+            {
+                day -= 1;
+                hour += 24;
             }
             if (day < 0)
             {
@@ -262,20 +272,10 @@ namespace EVDANO.Common
                 month -= 1;
                 day += 30;
             }
-            if (hour < 0)
+            if (month < 0)
             {
-                day -= 1;
-                hour += 24;
-            }
-            if (minute < 0)
-            {
-                hour -= 1;
-                minute += 60;
-            }
-            if (second < 0)
-            {
-                minute -= 1;
-                second += 60;
+                year -= 1;
+                month += 12;
             }
 
             entry.Years = year;
