@@ -14,6 +14,14 @@ namespace EVDANO.Common.ProxyFactory
         Assembly assembly;
 
         /// <summary>
+        /// 代理与加载器同生命周期，直到AppDomain被卸载
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        /// <summary>
         /// 在代理所在的AppDomain中加载dll
         /// </summary>
         /// <param name="dllFullPath">.net dll的完整路径</param>

@@ -181,11 +181,14 @@ public class ObjectTests
         cache.Clear();
         cache.Prefix = "v2";
         Assert.Equal(new[] { "v2a", "v2b" }, cache.GetAll().Select(i => i.Name));
-        Assert.Equal(2, cache.Loads);
-
         cache.Prefix = "v3";
+        cache.Refresh();
+        Assert.Equal(new[] { "v3a", "v3b" }, cache.GetAll().Select(i => i.Name));
+        Assert.Equal(3, cache.Loads);
+
+        cache.Prefix = "v4";
         cache.BeginRefresh();
-        Helpers.WaitFor(() => cache.GetAllWithoutClone().Any(i => i.Name == "v3a"));
+        Helpers.WaitFor(() => cache.GetAllWithoutClone().Any(i => i.Name == "v4a"));
 
         var people = new PersonCache();
         Assert.NotSame(people.GetAllWithoutClone()[0], people.GetAll()[0]);

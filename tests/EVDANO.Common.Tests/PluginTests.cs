@@ -78,6 +78,7 @@ namespace Plug
         CompositionContainer container = Container(PluginFolder());
 
         Assert.Equal(new[] { "Dear x", "Hello x", "Hey x" }, container.GetExportedValues<IGreeter>().Select(g => g.Greet("x")).OrderBy(s => s));
+        Assert.Contains(container.GetExportedValue<IGreeter>().Greet("x"), new[] { "Dear x", "Hello x", "Hey x" });
         Assert.Equal("Dear x", container.GetExportedValue<IGreeter>("polite").Greet("x"));
         Assert.Equal("Dear x", container.GetExportedValues<IGreeter>("polite").Single().Greet("x"));
         Assert.Null(container.GetExportedValue<IGreeter>("rude"));
