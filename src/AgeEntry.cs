@@ -62,13 +62,13 @@ namespace EVDANO.Common
         /// </summary>
         public static bool operator ==(AgeEntry left, AgeEntry right)
         {
-            return left.Equals(right);
+            // A null left side equals only null.
+            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
         }
 
         public static bool operator !=(AgeEntry left, AgeEntry right)
         {
-            // Throws NullReferenceException when left is null.
-            return !left.Equals(right);
+            return !(left == right);
         }
 
         public override bool Equals(object obj)
@@ -265,10 +265,10 @@ namespace EVDANO.Common
                 day -= 1;
                 hour += 24;
             }
-            if (day < 0)
+            while (day < 0)
             {
                 // Born 2000-01-31, now 2000-03-01 gives month 2 and day -30; the borrow makes it
-                // 1M0D.
+                // 1M0D. An hour's borrow on top of that needs a second month.
                 month -= 1;
                 day += 30;
             }

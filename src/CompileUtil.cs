@@ -47,10 +47,11 @@ namespace EVDANO.Common
                 ILGenerator gen = methodInfo.GetILGenerator();
                 // Argument 0 is this, and arguments 1..n follow in order. The base result is
                 // returned unchanged.
-                gen.Emit(OpCodes.Ldarg, 0);
+                // ldarg takes a two-byte index, so the short overload is used.
+                gen.Emit(OpCodes.Ldarg, (short)0);
 
                 for (int i = 1; i <= parasType.Length; i++)
-                    gen.Emit(OpCodes.Ldarg, i);
+                    gen.Emit(OpCodes.Ldarg, (short)i);
                 gen.Emit(OpCodes.Callvirt, typeBuilder.BaseType.GetMethod(mi.Name));
                 gen.Emit(OpCodes.Ret);
             }

@@ -19,7 +19,7 @@ namespace EVDANO.Common
             BinaryFormatter formatter = new BinaryFormatter();
             MemoryStream ms = new MemoryStream();
             formatter.Serialize(ms, obj);
-            return ms.GetBuffer();
+            return ms.ToArray();
         }
 
         /// <summary>

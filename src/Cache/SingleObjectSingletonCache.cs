@@ -39,7 +39,10 @@ namespace EVDANO.Common.Cache
         //供其他动作调用，如验证
         public virtual void DeleteItem(T obj)
         {
-            Cache.Remove(obj);
+            lock (this)
+            {
+                Cache.Remove(obj);
+            }
         }
 
         //清除数据，如果retriveAll不是从数据库检索，而是从文件检索，则可能要使用到这个方法、
@@ -66,31 +69,36 @@ namespace EVDANO.Common.Cache
             lock (this)
             {
                 Cache.Clear();
-                Cache = RetriveAll();
+                Cache = HandleDataLoaded(RetriveAll());
             }
         }
 
         public virtual List<T> GetAll()
         {
-            if (needRefresh)
+            // Readers take the refresh thread's lock, so BeginRefresh never clears the list under
+            // them.
+            lock (this)
             {
-                Refresh();
-            }
-
-            if (typeof(T).GetInterface(typeof(ICloneable).FullName) != null)
-            {
-                List<T> list = new List<T>();
-
-                foreach (T item in this.Cache)
+                if (needRefresh)
                 {
-                    list.Add((item as ICloneable).Clone() as T);
+                    Refresh();
                 }
 
-                return list;
-            }
-            else
-            {
-                return ObjectClone.SerializeClone(this.Cache) as List<T>;
+                if (typeof(T).GetInterface(typeof(ICloneable).FullName) != null)
+                {
+                    List<T> list = new List<T>();
+
+                    foreach (T item in this.Cache)
+                    {
+                        list.Add((item as ICloneable).Clone() as T);
+                    }
+
+                    return list;
+                }
+                else
+                {
+                    return ObjectClone.SerializeClone(this.Cache) as List<T>;
+                }
             }
         }
 
@@ -101,11 +109,14 @@ namespace EVDANO.Common.Cache
         /// <returns></returns>
         public virtual List<T> GetAllWithoutClone()
         {
-            if (needRefresh)
+            lock (this)
             {
-                Refresh();
+                if (needRefresh)
+                {
+                    Refresh();
+                }
+                return new List<T>(Cache);
             }
-            return new List<T>(Cache);
         }
 
         protected T CloneSingle(T source)

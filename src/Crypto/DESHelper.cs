@@ -34,9 +34,12 @@ namespace EVDANO.Common.Crypto
         /// <returns></returns>
         public static string DecryptConnectionion(string conn)
         {
-            if (ConnDecryptStrDict.ContainsKey(conn))
+            lock (lockobj)
             {
-                return ConnDecryptStrDict[conn];
+                if (ConnDecryptStrDict.ContainsKey(conn))
+                {
+                    return ConnDecryptStrDict[conn];
+                }
             }
 
             string result = Decrypt(conn, ConnStrKey);

@@ -1,10 +1,13 @@
 using System;
+using EVDANO.Common.LocalConfig;
 
 namespace EVDANO.Common.Crypto
 {
     public sealed class DefaultCryptoStratage : CryptoStratage
     {
-        private string key = "YOUR_CRYPTO_KEY";
+        // The local setting CryptoKey; while it is unset, the key used so far, so stored
+        // passwords still decrypt.
+        private string key = LocalSettings.Current.GetValue("CryptoKey", "YOUR_CRYPTO_KEY");
 
         public override bool CanRevert
         {

@@ -252,15 +252,15 @@ namespace EVDANO.Common.MEF
 
 
         /// <summary>
-        /// The interface is found by full name, and the first type in load order that implements it
-        /// is used.
+        /// The interface is found by full name, and the first concrete type in load order that
+        /// implements it is used; interfaces and abstract classes are passed over.
         /// </summary>
         public T GetInterfaceInstarce<T>()
         {
             string fullName = typeof(T).FullName;
             foreach (Type item in allType)
             {
-                if (item.GetInterface(fullName, false) != null)
+                if (!item.IsAbstract && item.GetInterface(fullName, false) != null)
                 {
                     return (T)Activator.CreateInstance(item);
                 }

@@ -84,6 +84,10 @@ public class AgeEntryTests
 
         age = AgeEntry.Parse(new DateTime(2000, 1, 31), new DateTime(2000, 3, 1));
         Assert.Equal("0Y1M0D0H", age.ToString());
+
+        // The hour's borrow leaves the day short of a whole month, so the day borrows twice.
+        age = AgeEntry.Parse(new DateTime(2001, 1, 31, 23, 0, 0), new DateTime(2001, 3, 1, 1, 0, 0));
+        Assert.Equal("0Y0M29D2H", age.ToString());
     }
 
     [Fact]
@@ -112,5 +116,11 @@ public class AgeEntryTests
         Assert.False(AgeEntry.Parse("1M") < AgeEntry.Parse("29D"));
         Assert.False(oneDay.Equals(null));
         Assert.False(AgeEntry.Parse("") == AgeEntry.Parse(""));
+
+        AgeEntry none = null;
+        Assert.True(none == null);
+        Assert.False(none != null);
+        Assert.False(none == oneDay);
+        Assert.True(oneDay != null);
     }
 }

@@ -5,6 +5,7 @@ using System.Text;
 using EVDANO.Common;
 using EVDANO.Common.Compression;
 using EVDANO.Common.Crypto;
+using EVDANO.Common.LocalConfig;
 using Xunit;
 
 public class CryptoTests
@@ -101,6 +102,18 @@ public class CryptoTests
         Assert.Equal(1, stratage.CheckPassword(""));
         Assert.Equal(1, stratage.CheckPassword(null));
         Assert.Equal(0, stratage.CheckPassword("x"));
+
+        // The key is a local setting, whose default is the key that stored passwords have so far.
+        Assert.Equal(DESHelper.Encrypt("密码", "YOUR_CRYPTO_KEY"), crypted);
+        LocalSettings.Current.SetValue("CryptoKey", "site key");
+        try
+        {
+            Assert.Equal(DESHelper.Encrypt("密码", "site key"), stratage.Encrypt("密码"));
+        }
+        finally
+        {
+            LocalSettings.Current.SetValue("CryptoKey", "");
+        }
     }
 
     [Fact]

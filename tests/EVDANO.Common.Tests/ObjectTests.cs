@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using EVDANO.Common;
 using EVDANO.Common.Cache;
 using Newtonsoft.Json.Linq;
@@ -41,6 +42,10 @@ public class ObjectTests
         Assert.Equal(person.Born, ((Person)ObjectBinaryConverter.ByteToObject(ObjectBinaryConverter.ObjectToByte(person))).Born);
         Assert.Equal(new[] { "a" }, person.Tags);
         Assert.Equal(new[] { "a", "b" }, clone.Tags);
+
+        var serialized = new MemoryStream();
+        new BinaryFormatter().Serialize(serialized, person);
+        Assert.Equal(serialized.ToArray(), ObjectBinaryConverter.ObjectToByte(person));
     }
 
     [Fact]
@@ -189,6 +194,7 @@ public class ObjectTests
         cache.Prefix = "v4";
         cache.BeginRefresh();
         Helpers.WaitFor(() => cache.GetAllWithoutClone().Any(i => i.Name == "v4a"));
+        Assert.DoesNotContain(cache.GetAllWithoutClone(), i => i.Name == "skip");
 
         var people = new PersonCache();
         Assert.NotSame(people.GetAllWithoutClone()[0], people.GetAll()[0]);

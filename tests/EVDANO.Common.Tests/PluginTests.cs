@@ -87,6 +87,11 @@ namespace Plug
         Assert.Equal("Hi x", ((IGreeter)container.GetInstarce("Plug.Unmarked")).Greet("x"));
         Assert.Null(container.GetInstarce("Plug.Missing"));
         Assert.NotNull(container.GetInterfaceInstarce<IGreeter>());
+
+        // An interface and an abstract class that come before the implementer are passed over.
+        string folder = Helpers.NewFolder();
+        Helpers.CompileDll(folder, "Abstract.Greeters", "public interface IPoliteGreeter : IGreeter { } public abstract class GreeterBase : IGreeter { public abstract string Greet(string n); } public class Hi : GreeterBase { public override string Greet(string n) { return \"Hi \" + n; } }");
+        Assert.Equal("Hi x", Container(folder).GetInterfaceInstarce<IGreeter>().Greet("x"));
     }
 
     [Fact]
