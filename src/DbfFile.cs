@@ -287,8 +287,8 @@ namespace EVDANO.Common
         }
 
         /// <summary>
-        /// Width and decimals are taken as given. A type outside the four numeric ones keeps
-        /// whatever datatype the default descriptor has, and its decimals are cleared.
+        /// Width and decimals are taken as given. A type outside the four numeric ones becomes a
+        /// character field, and its decimals are cleared.
         /// </summary>
         public static DbfRecordHeader ConstructRecordHeader(string name, Type type, int recordLength,int recordPresision)
         {
@@ -318,6 +318,7 @@ namespace EVDANO.Common
             }
             else
             {
+                tempRecordHeader.datatype = 67; // C
                 tempRecordHeader.RecordPrecision = 0; 
             }
 
@@ -474,10 +475,9 @@ namespace EVDANO.Common
             header.NumRecord = table.NumRecord = table.records.Count;
             
             table.NumColumns = columnHeaders.Count;
-            // A default DateTime is year 1, month 1, day 1, so the stored date bytes are 1/1/1,
-            // not the current date.
-            DateTime dt=new DateTime();
-            header.year = (byte)dt.Year;
+            // The date of the last update, with the year counted from 1900.
+            DateTime dt=DateTime.Now;
+            header.year = (byte)(dt.Year - 1900);
             header.month = (byte)dt.Month;
             header.day = (byte)dt.Day;
             // Example: with 2 columns the header length is 32*3+1 = 97 bytes (the file header, two
@@ -537,7 +537,7 @@ namespace EVDANO.Common
             catch
             {
                 
-                return;
+                throw;
             }
             obj = this.header;
             
@@ -613,8 +613,8 @@ namespace EVDANO.Common
                     }
                     else
                     {
-                        // Text fields call ToString without a null check.
-                        WriteString(bw, this.table.records[i][j].ToString(), this.columnHeaders[j].RecordLength);
+                        // A null text field is written as empty text.
+                        WriteString(bw, Convert.ToString(this.table.records[i][j]), this.columnHeaders[j].RecordLength);
                     }
                 }
 
@@ -627,15 +627,11 @@ namespace EVDANO.Common
 
         protected static void SetColumnHeaderName(ref DbfRecordHeader header,string name)
         {
-            // Uses Encoding.Default for the name bytes, while WriteString uses GB2312 for field
-            // text.
-            byte[] tempBytes=System.Text.Encoding.Default.GetBytes(name);
+            // GB2312, as for field text and as GetColumnNameFromHeader reads the name back.
+            byte[] tempBytes=System.Text.Encoding.GetEncoding("GB2312").GetBytes(name);
             // 最多取11个字节，其余补0；空名字写入一个空格
             byte[] nameBytes = new byte[11];
-            // The count uses the character count but copies from the byte array. A name whose byte
-            // count is shorter than its character count makes the index run past the end and
-            // throw.
-            int count = name.Length > 11 ? 11 : name.Length;
+            int count = tempBytes.Length > 11 ? 11 : tempBytes.Length;
             for (int k = 0; k < count; k++)
             {
                 nameBytes[k] = tempBytes[k];
@@ -662,7 +658,7 @@ namespace EVDANO.Common
 
         /// <summary>
         /// When decimals are 0 and the number fits, it is right-aligned with spaces: 42 in width 6
-        /// gives "    42". Otherwise the number is written in e-notation with recordPrecision
+        /// gives "    42", and 123456 fills it. Otherwise the number is written in e-notation with recordPrecision
         /// mantissa digits.
         /// </summary>
         public static char[] ToDbfStandard(int intValue, int recordLength, int recordPrecision)
@@ -674,7 +670,7 @@ namespace EVDANO.Common
             {
                 valueText = intValue.ToString();
                 int padding = recordLength - valueText.Length;
-                if (padding > 0)
+                if (padding >= 0)
                 {
                     int pos = 0;
                     while (pos < padding)
@@ -744,7 +740,7 @@ namespace EVDANO.Common
                 double roundedValue = System.Math.Round(doubleValue);
                 valueText = roundedValue.ToString();
                 int padding = recordLength - valueText.Length;
-                if (padding > 0)
+                if (padding >= 0)
                 {
                     int pos = 0;
                     while (pos < padding)

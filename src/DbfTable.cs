@@ -488,7 +488,7 @@ namespace EVDANO.Common
             {
                 for (i = 0; i < n; i++)
                 {
-                    if (columnNames[i].IndexOf("NAME") > -1)
+                    if (columnNames[i].IndexOf("NAME") > -1 || columnNames[i].IndexOf("Name") > -1 || columnNames[i].IndexOf("name") > -1)
                     {
                         return i;
                     }

@@ -58,7 +58,7 @@ namespace EVDANO.Common
             }
             catch (IOException)
             {
-                return;
+                throw;
             }
 
             //---------写文件头----------------

@@ -55,6 +55,8 @@ public class DbfTests
         Assert.Equal(0x1A, bytes[bytes.Length - 1]);
 
         Assert.Equal("    42", new string(DbfFile.ToDbfStandard(42, 6, 0)));
+        Assert.Equal("123456", new string(DbfFile.ToDbfStandard(123456, 6, 0)));
+        Assert.Equal("123456", new string(DbfFile.ToDbfStandard(123456.0, 6, 0)));
         Assert.Equal("   4.20e+001", new string(DbfFile.ToDbfStandard(42, 12, 2)));
         Assert.Equal("     2", new string(DbfFile.ToDbfStandard(2.5, 6, 0)));
         Assert.Equal("  1.250e-001", new string(DbfFile.ToDbfStandard(0.125, 12, 3)));
@@ -78,6 +80,8 @@ public class DbfTests
         Assert.Equal('F', (char)DbfFile.ConstructRecordHeader("D", typeof(double), 9, 3).datatype);
         Assert.Equal(3, DbfFile.ConstructRecordHeader("D", typeof(double), 9, 3).RecordPrecision);
         Assert.Equal(0, DbfFile.ConstructRecordHeader("S", typeof(string), 9, 3).RecordPrecision);
+        Assert.Equal('C', (char)DbfFile.ConstructRecordHeader("S", typeof(string), 9, 3).datatype);
+        Assert.Equal("名称", DbfFile.GetColumnNameFromHeader(DbfFile.ConstructRecordHeader("名称", typeof(string))));
         Assert.Equal("LONGCOLUMNN", DbfFile.GetColumnNameFromHeader(DbfFile.ConstructRecordHeader("LONGCOLUMNNAME", typeof(int))));
     }
 
@@ -113,6 +117,18 @@ public class DbfTests
 
         Assert.Equal(4, read.table.NumColumns);
         Assert.Equal(new[] { "李四", "王五" }, read.GetColumnString(1));
+    }
+
+    [Fact]
+    public void NullTextIsSavedEmptyAndAMissingFolderThrows()
+    {
+        DbfFile file = NewFile();
+        file.AddRecord(new object[] { null, "王五", 7, 2.0 });
+        string path = Path.Combine(Helpers.NewFolder(), "people");
+        file.Save(path);
+
+        Assert.Equal(new[] { "a1", "b2", "" }, new DbfFile(path + ".dbf4", true).GetColumnString(0));
+        Assert.Throws<DirectoryNotFoundException>(() => file.Save(Path.Combine(path, "missing", "people")));
     }
 
     [Fact]
