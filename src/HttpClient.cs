@@ -12,7 +12,8 @@ namespace EVDANO.Common
             HttpWebRequest request = WebRequest.Create("http://www.baidu.com") as HttpWebRequest;
             request.ContentType = "application/x-www-form-urlencoded";
             request.Method = "POST";
-            request.BeginGetRequestStream(new AsyncCallback(ReadCallback), request);
+            // The body is written before the response is asked for.
+            ReadCallback(request.BeginGetRequestStream(null, request));
             HttpWebResponse writer = request.GetResponse() as HttpWebResponse;
             Stream responseStream = writer.GetResponseStream();
             StreamReader streamRead = new StreamReader(responseStream);

@@ -39,6 +39,14 @@ namespace EVDANO.Common
             }
             Stream sm = response.GetResponseStream();//从Internet站点获取文件流
             StreamReader sr = new StreamReader(sm);
+            if (filesize < 0)
+            {//服务器没有给出文件大小（如分块传输）时，先把整个流读到内存，以读到的字节数为文件大小
+                MemoryStream ms = new MemoryStream();
+                sm.CopyTo(ms);
+                ms.Position = 0;
+                sm = ms;
+                filesize = ms.Length;
+            }
 
             byte[] bt = new byte[filesize];//创建用来存放二进制数据的bt变量，大小是文件实际的大小
             int needRead = bt.Length;
@@ -99,6 +107,14 @@ namespace EVDANO.Common
             //开始下载文件
             Stream sm = response.GetResponseStream();//从Internet站点获取文件流
             StreamReader sr = new StreamReader(sm);
+            if (filesize < 0)
+            {//服务器没有给出文件大小（如分块传输）时，先把整个流读到内存，以读到的字节数为文件大小
+                MemoryStream ms = new MemoryStream();
+                sm.CopyTo(ms);
+                ms.Position = 0;
+                sm = ms;
+                filesize = ms.Length;
+            }
 
             byte[] bt = new byte[filesize];//创建用来存放二进制数据的bt变量，大小是文件实际的大小
             int needRead = bt.Length;

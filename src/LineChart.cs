@@ -145,6 +145,7 @@ namespace EVDANO.Common
                         Pen pen = new Pen(serie.LineColor);
                         pen.Width = 2;
                         g.DrawLine(pen, X1, Y1, X2, Y2);
+                        pen.Dispose();
                     }
                 }
 
@@ -157,13 +158,16 @@ namespace EVDANO.Common
 
                     SolidBrush br = new SolidBrush(serie.PointColor);
                     g.FillPie(br, X1 - 5, Y1 - 5, 10, 10, 0, 360);
+                    br.Dispose();
 
                     Pen pen = new Pen(serie.LineColor);
                     pen.Width = 1;
                     g.DrawArc(pen, X1 - 5, Y1 - 5, 10, 10, 0, 360);
+                    pen.Dispose();
                 }
             }
 
+            g.Dispose();
             return bmp;
         }
 
@@ -192,6 +196,7 @@ namespace EVDANO.Common
         {
             Pen pen = new Pen(Color.Black);
             pen.Width = 2;
+            Font font = new Font("宋体", 10.5f);
             g.DrawLine(pen, LeftMargin, Height - BottomMargin, Width - RightMargin, Height - BottomMargin);
 
             foreach (string arg in argumentYPosition.Keys)
@@ -203,12 +208,14 @@ namespace EVDANO.Common
                 // Labels start at the tick's X, so they extend to the right of it rather than
                 // being centred.
                 g.DrawString(arg,
-                    new Font("宋体", 10.5f),
+                    font,
                     Brushes.Black,
                     argumentYPosition[arg], Height - BottomMargin + 5);
             }
 
             g.DrawLine(pen, LeftMargin, TopMargin, LeftMargin, Height - BottomMargin);
+            font.Dispose();
+            pen.Dispose();
         }
 
         #endregion

@@ -97,10 +97,10 @@ namespace EVDANO.Common
         /// <param name="item"></param>
         new public void Add(LineChartSerie item)
         {
-            // Colours are indexed by the current count, so a third Add throws
-            // ArgumentOutOfRangeException because each table holds only two colours.
-            item.LineColor = this.LineColorTable[this.Count];
-            item.PointColor = this.PointColorTable[this.Count];
+            // Colours are indexed by the current count and start over past the end of each table,
+            // so a third series is red again.
+            item.LineColor = this.LineColorTable[this.Count % this.LineColorTable.Count];
+            item.PointColor = this.PointColorTable[this.Count % this.PointColorTable.Count];
             // Goes to the base list directly so the colour assignment runs only once per series.
             base.Add((LineChartSerie)item);
         }

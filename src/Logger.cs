@@ -104,8 +104,10 @@ namespace EVDANO.Common
             Log.WriteFileInfo fileInfo = new Log.WriteFileInfo(fileName, info, title, text);
             fileInfo.UseTemplate = useTemplate;
             // Each entry gets its own thread and the caller does not wait, so entries can reach
-            // the file out of call order and may be lost if the process ends first.
-            Thread thread = new Thread(new ParameterizedThreadStart(AsynWriteFile));
+            // the file out of call order and may be lost if the process ends first. An entry that
+            // cannot be written (a locked file, a folder without rights) is dropped, so that its
+            // exception does not end the process.
+            Thread thread = new Thread(new ParameterizedThreadStart(o => { try { AsynWriteFile(o); } catch (Exception) { } }));
             thread.Start(fileInfo);
         }
 
@@ -122,14 +124,14 @@ namespace EVDANO.Common
             string filePath = Path.Combine(logPath, fileInfo.FileName);
 
             //线程同步
-            if (!synLogFile.ContainsKey(filePath))
-                lock (synLogFile)
-                {
-                    // Checked again inside the lock because another thread may have added the key
-                    // between the first check and the lock.
-                    if (!synLogFile.ContainsKey(filePath))
-                        synLogFile.Add(filePath, new object());
-                }
+            object fileLock;
+            lock (synLogFile)
+            {
+                // Looked up and added under the lock only, as other threads add to the dictionary.
+                if (!synLogFile.ContainsKey(filePath))
+                    synLogFile.Add(filePath, new object());
+                fileLock = synLogFile[filePath];
+            }
 
             string text = null;
             
@@ -158,7 +160,7 @@ namespace EVDANO.Common
             
             // Only one thread appends to a given file at a time, so whole entries do not
             // interleave.
-            lock (synLogFile[filePath])
+            lock (fileLock)
             {
                
                 // AppendText creates the file if it is missing and opens it for appending.

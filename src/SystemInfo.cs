@@ -79,7 +79,9 @@ namespace EVDANO.Common
                 // returns several IDs.
                 var strCupID = ((ManagementObject)i).Properties["ProcessorId"].Value.ToString();
                 list.Add(strCupID);
+                ((ManagementObject)i).Dispose();
             }
+            mc.Dispose();
             return list;
         }
 
@@ -98,7 +100,9 @@ namespace EVDANO.Common
                 // throw.
                 string strHDID = (string)((ManagementObject)i).Properties["SerialNumber"].Value;
                 hdID.Add(strHDID);
+                ((ManagementObject)i).Dispose();
             }
+            cl.Dispose();
             return hdID;
         }
 

@@ -79,7 +79,8 @@ namespace EVDANO.Common.Compression
         public static string StringDecompression(string input)
         {
             byte[] bytes = ByteDecompression(Convert.FromBase64String(input));
-            return Encoding.UTF8.GetString(bytes);
+            // Text that is not gzip gives null, as ByteDecompression does.
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
         }
 
         /// <summary>
@@ -87,7 +88,7 @@ namespace EVDANO.Common.Compression
         /// </summary>
         public static long FileCompression(string inputFile, string outputFile)
         {
-            long iFilelength = -1;
+            long iFilelength = 0;
             FileInfo fileToCompress = new FileInfo(inputFile);
             using (FileStream inputStream = fileToCompress.OpenRead())
             {
@@ -113,7 +114,7 @@ namespace EVDANO.Common.Compression
         /// </summary>
         public static long FileDecompression(string inputFile, string outputFile)
         {
-            long iFilelength = -1;
+            long iFilelength = 0;
             FileInfo CompressFileToDecompression = new FileInfo(inputFile);
             using (FileStream inputStream = CompressFileToDecompression.OpenRead())
             {

@@ -60,21 +60,26 @@ namespace EVDANO.Common.LocalConfig
         /// <param name="doc"></param>
         public void Put(string filePath, XmlDocument doc)
         {
-            // Keys are lower-cased, so paths that differ only in case share one entry.
-            if (!this.Cache.ContainsKey(filePath.ToLower()))
+            // Keys are lower-cased, so paths that differ only in case share one entry. The
+            // dictionary is read and written under its lock only.
+            lock (this.Cache)
             {
-                lock (this.Cache)
+                if (!this.Cache.ContainsKey(filePath.ToLower()))
                 {
-                    if (!this.Cache.ContainsKey(filePath.ToLower()))
+                    lock (this.Cache)
                     {
-                        this.Cache.Add(filePath.ToLower(), doc);
+                        if (!this.Cache.ContainsKey(filePath.ToLower()))
+                        {
+                            this.Cache.Add(filePath.ToLower(), doc);
+                        }
                     }
                 }
-            }
-            else
-            {
-                // An existing entry is replaced, so the most recent document put for a path wins.
-                this.Cache[filePath.ToLower()] = doc;
+                else
+                {
+                    // An existing entry is replaced, so the most recent document put for a path
+                    // wins.
+                    this.Cache[filePath.ToLower()] = doc;
+                }
             }
         }
 
@@ -86,7 +91,10 @@ namespace EVDANO.Common.LocalConfig
         {
             XmlDocument result = null;
             // Returns null for a path that was never put. The lookup is also lower-cased.
-            this.Cache.TryGetValue(filePath.ToLower(), out result);
+            lock (this.Cache)
+            {
+                this.Cache.TryGetValue(filePath.ToLower(), out result);
+            }
             return result;
         }
     }

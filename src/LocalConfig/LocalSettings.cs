@@ -46,7 +46,7 @@ namespace EVDANO.Common.LocalConfig
         public void Save()
         {
             Settings.DefaultView.Sort = "key asc";
-            Settings.DefaultView.Table.WriteXml(path);
+            Settings.DefaultView.ToTable().WriteXml(path);
         }
 
         public void SetValue(string key, object value)

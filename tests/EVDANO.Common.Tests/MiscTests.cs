@@ -38,7 +38,9 @@ public class MiscTests
         Assert.Equal(Color.Brown.ToArgb(), image.GetPixel(465, y(20)).ToArgb());
         Assert.Equal(Color.White.ToArgb(), image.GetPixel(465, y(50)).ToArgb());
         Assert.Equal(Color.Blue, second.LineColor);
-        Assert.Throws<ArgumentOutOfRangeException>(() => chart.Series.Add(new LineChartSerie()));
+        var third = new LineChartSerie();
+        chart.Series.Add(third);
+        Assert.Equal(Color.Red, third.LineColor);
     }
 
     private static DataTable Table(int rows)
@@ -114,10 +116,15 @@ public class MiscTests
         server.Start();
         Task serving = Task.Run(() =>
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 4; i++)
             {
                 HttpListenerContext context = server.GetContext();
-                context.Response.ContentLength64 = content.Length;
+                // The last two answers are chunked and carry no length.
+                context.Response.SendChunked = i >= 2;
+                if (i < 2)
+                {
+                    context.Response.ContentLength64 = content.Length;
+                }
                 context.Response.OutputStream.Write(content, 0, content.Length);
                 context.Response.Close();
             }
@@ -137,6 +144,10 @@ public class MiscTests
             Assert.Equal(content.Length / 1024, begun);
             Assert.Equal(content.Length / 1024, progress);
             Assert.Equal(1, ended);
+            Assert.Equal(content, downloader.Download(url));
+
+            downloader.Download(url, local);
+            Assert.Equal(content, File.ReadAllBytes(local));
             Assert.Equal(content, downloader.Download(url));
             Assert.True(serving.Wait(10000));
         }
