@@ -658,8 +658,8 @@ namespace EVDANO.Common
 
         /// <summary>
         /// When decimals are 0 and the number fits, it is right-aligned with spaces: 42 in width 6
-        /// gives "    42", and 123456 fills it. Otherwise the number is written in e-notation with recordPrecision
-        /// mantissa digits.
+        /// gives "    42", and 123456 fills it. Otherwise the number is written in e-notation with
+        /// recordPrecision mantissa digits.
         /// </summary>
         public static char[] ToDbfStandard(int intValue, int recordLength, int recordPrecision)
         {
