@@ -39,14 +39,7 @@ namespace EVDANO.Common
             }
             Stream sm = response.GetResponseStream();//从Internet站点获取文件流
             StreamReader sr = new StreamReader(sm);
-            if (filesize < 0)
-            {//服务器没有给出文件大小（如分块传输）时，先把整个流读到内存，以读到的字节数为文件大小
-                MemoryStream ms = new MemoryStream();
-                sm.CopyTo(ms);
-                ms.Position = 0;
-                sm = ms;
-                filesize = ms.Length;
-            }
+            sm = ReadWholeWithoutLength(sm, ref filesize);
 
             byte[] bt = new byte[filesize];//创建用来存放二进制数据的bt变量，大小是文件实际的大小
             int needRead = bt.Length;
@@ -81,6 +74,21 @@ namespace EVDANO.Common
                 EndDownload(this, new HttpDownloadEventArgs(sourceURL, localPath, (int)(filesize / 1024), (int)(filesize / 1024)));
             }
         }
+        /// <summary>
+        /// 服务器没有给出文件大小（如分块传输）时，先把整个流读到内存，以读到的字节数为文件大小
+        /// </summary>
+        private static Stream ReadWholeWithoutLength(Stream sm, ref long filesize)
+        {
+            if (filesize >= 0)
+            {
+                return sm;
+            }
+            MemoryStream ms = new MemoryStream();
+            sm.CopyTo(ms);
+            ms.Position = 0;
+            filesize = ms.Length;
+            return ms;
+        }
         public delegate void HttpDownloadEventHandler(object sender, HttpDownloadEventArgs e);
         public event HttpDownloadEventHandler BeginDownload;//注册开始下载的事件
         public event HttpDownloadEventHandler DownloadProcess;//注册下载中时的事件
@@ -107,14 +115,7 @@ namespace EVDANO.Common
             //开始下载文件
             Stream sm = response.GetResponseStream();//从Internet站点获取文件流
             StreamReader sr = new StreamReader(sm);
-            if (filesize < 0)
-            {//服务器没有给出文件大小（如分块传输）时，先把整个流读到内存，以读到的字节数为文件大小
-                MemoryStream ms = new MemoryStream();
-                sm.CopyTo(ms);
-                ms.Position = 0;
-                sm = ms;
-                filesize = ms.Length;
-            }
+            sm = ReadWholeWithoutLength(sm, ref filesize);
 
             byte[] bt = new byte[filesize];//创建用来存放二进制数据的bt变量，大小是文件实际的大小
             int needRead = bt.Length;

@@ -66,13 +66,7 @@ namespace EVDANO.Common.LocalConfig
             {
                 if (!this.Cache.ContainsKey(filePath.ToLower()))
                 {
-                    lock (this.Cache)
-                    {
-                        if (!this.Cache.ContainsKey(filePath.ToLower()))
-                        {
-                            this.Cache.Add(filePath.ToLower(), doc);
-                        }
-                    }
+                    this.Cache.Add(filePath.ToLower(), doc);
                 }
                 else
                 {
