@@ -146,14 +146,14 @@ namespace EVDANO.Common
             // "10", "M", "" and each number is joined back to its letter.
             string[] arr = Regex.Split(str, pattern);
 
-            string[] arr1 = new string[arr.Length];
+            string[] units = new string[arr.Length];
             int index = 0;
 
             for (int i = 0; i < arr.Length; i += 2)
             {
                 if ((i + 1) < arr.Length)
                 {
-                    arr1[index] = arr[i] + arr[i + 1];
+                    units[index] = arr[i] + arr[i + 1];
                     index++;
                 }
             }
@@ -163,7 +163,7 @@ namespace EVDANO.Common
             string day = null;
             string hour = null;
             // Each unit takes the first piece that carries its letter.
-            foreach (string a in arr1)
+            foreach (string a in units)
             {
                 if (string.IsNullOrEmpty(a)) continue;
 
@@ -524,9 +524,9 @@ namespace EVDANO.Common
                 return ToString();
             }
             string pattern = @"(Y+|M+|D+|H+)";
-            string[] arr1 = Regex.Split(format, pattern);
+            string[] pieces = Regex.Split(format, pattern);
             StringBuilder sb = new StringBuilder();
-            foreach (string a in arr1)
+            foreach (string a in pieces)
             {
                 if (string.IsNullOrEmpty(a))
                 {
@@ -724,9 +724,9 @@ namespace EVDANO.Common
                 return ToShortString();
             }
             string pattern = @"(Y+|M+|D+|H+)";
-            string[] arr1 = Regex.Split(format, pattern);
+            string[] pieces = Regex.Split(format, pattern);
             StringBuilder sb = new StringBuilder();
-            foreach (string a in arr1)
+            foreach (string a in pieces)
             {
                 if (string.IsNullOrEmpty(a))
                 {

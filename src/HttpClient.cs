@@ -14,13 +14,13 @@ namespace EVDANO.Common
             request.Method = "POST";
             // The body is written before the response is asked for.
             ReadCallback(request.BeginGetRequestStream(null, request));
-            HttpWebResponse writer = request.GetResponse() as HttpWebResponse;
-            Stream responseStream = writer.GetResponseStream();
+            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+            Stream responseStream = response.GetResponseStream();
             StreamReader streamRead = new StreamReader(responseStream);
             streamRead.ReadToEnd();
             responseStream.Close();
             streamRead.Close();
-            writer.Close();
+            response.Close();
         }
         private static void ReadCallback(IAsyncResult asynchronousResult)
         {

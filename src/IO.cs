@@ -82,11 +82,11 @@ namespace EVDANO.Common
         /// <summary>
         /// 写入结构体
         /// </summary>
-        public static void Write(BinaryWriter bw, Type TestStruct, ref object data)
+        public static void Write(BinaryWriter bw, Type dataType, ref object data)
         {
-            byte[] buffer = ToByteArray(data, TestStruct);
+            byte[] buffer = ToByteArray(data, dataType);
             GCHandle gch = GCHandle.Alloc(buffer, GCHandleType.Pinned);
-            data = Marshal.PtrToStructure(gch.AddrOfPinnedObject(), TestStruct);
+            data = Marshal.PtrToStructure(gch.AddrOfPinnedObject(), dataType);
             gch.Free();
             bw.Write(buffer);
         }

@@ -101,9 +101,9 @@ namespace EVDANO.Common
 
             // X positions come first because the background draws a tick and label at each
             // argument.
-            Dictionary<string, float> argumentYPosition = GetArgumentPosition();
+            Dictionary<string, float> argumentXPosition = GetArgumentPosition();
 
-            BuildBackGround(g, argumentYPosition);
+            BuildBackGround(g, argumentXPosition);
 
             // Values are truncated to int before padding, so fractions are lost in the scale; a
             // max of 47.9 becomes 47.
@@ -136,10 +136,10 @@ namespace EVDANO.Common
                     // so points should be added in display order.
                     if (i + 1 < serie.Points.Count)
                     {
-                        float X1 = argumentYPosition[serie.Points[i].Argument];
+                        float X1 = argumentXPosition[serie.Points[i].Argument];
                         float Y1 = (float)((maxValue - (float)serie.Points[i].Value) * chartHeight / ((maxValue - minValue))) + TopMargin;
 
-                        float X2 = argumentYPosition[serie.Points[i + 1].Argument];
+                        float X2 = argumentXPosition[serie.Points[i + 1].Argument];
                         float Y2 = (float)((maxValue - (float)serie.Points[i + 1].Value) * chartHeight / ((maxValue - minValue))) + TopMargin;
 
                         Pen pen = new Pen(serie.LineColor);
@@ -153,7 +153,7 @@ namespace EVDANO.Common
                 // segments.
                 foreach (LineChartPoint p in serie.Points)
                 {
-                    float X1 = argumentYPosition[p.Argument];
+                    float X1 = argumentXPosition[p.Argument];
                     float Y1 = (float)((maxValue - (float)p.Value) * chartHeight / ((maxValue - minValue))) + TopMargin;
 
                     SolidBrush br = new SolidBrush(serie.PointColor);
@@ -192,25 +192,25 @@ namespace EVDANO.Common
         /// Draws the X axis with a 6-pixel tick and label per argument, then the Y axis along the
         /// left margin.
         /// </summary>
-        private void BuildBackGround(Graphics g, Dictionary<string, float> argumentYPosition)
+        private void BuildBackGround(Graphics g, Dictionary<string, float> argumentXPosition)
         {
             Pen pen = new Pen(Color.Black);
             pen.Width = 2;
             Font font = new Font("宋体", 10.5f);
             g.DrawLine(pen, LeftMargin, Height - BottomMargin, Width - RightMargin, Height - BottomMargin);
 
-            foreach (string arg in argumentYPosition.Keys)
+            foreach (string arg in argumentXPosition.Keys)
             {
                 g.DrawLine(pen,
-                    argumentYPosition[arg], Height - BottomMargin - 3,
-                    argumentYPosition[arg], Height - BottomMargin + 3);
+                    argumentXPosition[arg], Height - BottomMargin - 3,
+                    argumentXPosition[arg], Height - BottomMargin + 3);
 
                 // Labels start at the tick's X, so they extend to the right of it rather than
                 // being centred.
                 g.DrawString(arg,
                     font,
                     Brushes.Black,
-                    argumentYPosition[arg], Height - BottomMargin + 5);
+                    argumentXPosition[arg], Height - BottomMargin + 5);
             }
 
             g.DrawLine(pen, LeftMargin, TopMargin, LeftMargin, Height - BottomMargin);

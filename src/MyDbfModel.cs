@@ -96,14 +96,14 @@ namespace EVDANO.Common
         public void writeId(BinaryWriter bw, int id)
         {
             string str = id.ToString();
-            int num = str.Length;
+            int length = str.Length;
             char[] charArray = str.ToCharArray();
             int i;
-            for (i = num; i < idHeader.RecordLength; i++)
+            for (i = length; i < idHeader.RecordLength; i++)
             {
                 bw.Write((byte)0x20);  //从右向左补空格
             }
-            for (i = 0; i <num; i++)
+            for (i = 0; i <length; i++)
             {
                 bw.Write((byte)charArray[i]);
             }
@@ -114,11 +114,11 @@ namespace EVDANO.Common
         /// </summary>
         public void writeAttribute(BinaryWriter bw, string attribute)
         {
-            int num = attribute.Length;
+            int length = attribute.Length;
 
-            int num2 = nameHeader.RecordLength - num;
+            int padding = nameHeader.RecordLength - length;
             char[] charArray = attribute.ToCharArray();
-            if (num2 < 0)
+            if (padding < 0)
             {
                 for (int i = 0; i < nameHeader.RecordLength; i++)
                 {
@@ -127,11 +127,11 @@ namespace EVDANO.Common
             }
             else
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < length; i++)
                 {
                     bw.Write((byte)charArray[i]);
                 }
-                for (int i = 0; i < num2; i++)
+                for (int i = 0; i < padding; i++)
                 {
                     bw.Write((byte)0x20);  //从右向左补空格
                 }

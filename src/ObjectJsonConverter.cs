@@ -16,7 +16,7 @@ namespace EVDANO.Common
         /// <returns>JSON字符串</returns>
         public static string ObjectToJson(object obj)
         {
-            return JsonConvert.SerializeObject(obj, Get());
+            return JsonConvert.SerializeObject(obj, GetSettings());
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace EVDANO.Common
         /// <param name="json">json字符串</param>
         public static object JsonToObject(string json)
         {
-            return JsonConvert.DeserializeObject(json, Get());
+            return JsonConvert.DeserializeObject(json, GetSettings());
         }
 
         /// <summary>
@@ -70,13 +70,13 @@ namespace EVDANO.Common
         /// <returns>对象</returns>
         public static T JsonToObject<T>(string json)
         {
-            return JsonConvert.DeserializeObject<T>(json, Get());
+            return JsonConvert.DeserializeObject<T>(json, GetSettings());
         }
 
         /// <summary>
         /// json反系列化设置
         /// </summary>
-        static JsonSerializerSettings Get()
+        static JsonSerializerSettings GetSettings()
         {
             return new JsonSerializerSettings
             {

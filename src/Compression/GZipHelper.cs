@@ -43,8 +43,8 @@ namespace EVDANO.Common.Compression
             {
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    MemoryStream ms1 = new MemoryStream(input);
-                    using (GZipStream gzip = new GZipStream(ms1, CompressionMode.Decompress))
+                    MemoryStream inputStream = new MemoryStream(input);
+                    using (GZipStream gzip = new GZipStream(inputStream, CompressionMode.Decompress))
                     {
                         byte[] bytes = new byte[4096];
                         int n;
@@ -53,8 +53,8 @@ namespace EVDANO.Common.Compression
                             ms.Write(bytes, 0, n);
                         }
                     }
-                    ms1.Dispose();
-                    ms1.Close();
+                    inputStream.Dispose();
+                    inputStream.Close();
                     outBytes = ms.ToArray();
                 }
             }

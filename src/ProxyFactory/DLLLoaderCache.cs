@@ -35,10 +35,10 @@ namespace EVDANO.Common.ProxyFactory
             {
                 dllPath = FilePathHelper.GetBasePath();
             }
-            var catalog = new DirectoryCatalog(dllPath, "*.dll");
-            var catalog1 = new DirectoryCatalog(dllPath, "*.exe");
+            var dllCatalog = new DirectoryCatalog(dllPath, "*.dll");
+            var exeCatalog = new DirectoryCatalog(dllPath, "*.exe");
             // .dll and .exe files from the same folder feed one container.
-            AggregateCatalog aggregateCatalog = new AggregateCatalog(new ComposablePartCatalog[] { catalog, catalog1 });
+            AggregateCatalog aggregateCatalog = new AggregateCatalog(new ComposablePartCatalog[] { dllCatalog, exeCatalog });
             CompositionContainer = new CompositionContainer(aggregateCatalog);
         }
     }

@@ -9,10 +9,10 @@ namespace EVDANO.Common.RMI
         public static void ReadConfig(string filePath)
         {
             // A relative path resolves against the current working directory.
-            string filePath1 = new FileInfo(filePath).FullName;
+            string fullPath = new FileInfo(filePath).FullName;
 
             XmlDocument xdoc = new XmlDocument();
-            xdoc.Load(filePath1);
+            xdoc.Load(fullPath);
         }
     }
 }

@@ -51,9 +51,9 @@ namespace EVDANO.Common.RMI
         /// <summary>
         /// 创建WS代理事件使用的委托声明
         /// </summary>
-        /// <param name="interfanceFullName"></param>
+        /// <param name="interfaceFullName"></param>
         /// <returns></returns>
-        public delegate object CreateWSProxyEventHandler(string interfanceFullName);
+        public delegate object CreateWSProxyEventHandler(string interfaceFullName);
 
         /// <summary>
         /// 创建指定类型的代理对象
@@ -72,7 +72,7 @@ namespace EVDANO.Common.RMI
 
             T t = default(T);
 
-            object tt = null;
+            object wsProxy = null;
 
 
             // The mode is matched case-sensitively, and any value other than the two below throws.
@@ -83,11 +83,11 @@ namespace EVDANO.Common.RMI
                     // returned. With several subscribers only the last one's return value is used.
                     if (CreateWSProxyEvent != null)
                     {
-                        tt = CreateWSProxyEvent(typeof(T).FullName);
-                        if (tt != null)
+                        wsProxy = CreateWSProxyEvent(typeof(T).FullName);
+                        if (wsProxy != null)
                         {
                             // A returned object that is not a T throws InvalidCastException.
-                            t = (T)tt;
+                            t = (T)wsProxy;
                         }
                     }
                     break;
@@ -108,10 +108,10 @@ namespace EVDANO.Common.RMI
             // Servers is emptied first, even if the file then fails to load.
             Servers.Clear();
 
-            string filePath1 = new FileInfo(filePath).FullName;
+            string fullPath = new FileInfo(filePath).FullName;
 
             XmlDocument xdoc = new XmlDocument();
-            xdoc.Load(filePath1);
+            xdoc.Load(fullPath);
 
             // "//RMI" takes the first RMI element at any depth. If it is missing, or a ProxyMode
             // or Server child is missing, a NullReferenceException follows.
