@@ -12,7 +12,6 @@ namespace EVDANO.Common
         /// </summary>
         public static Type CreateImplementType(Type originType, Type contractType)
         {
-            AppDomain domain = System.AppDomain.CurrentDomain;
             var myAsmName = new AssemblyName() { Name = "ProxyAsm_" + originType.Name };
             var myAsmBuilder = AssemblyBuilder.DefineDynamicAssembly(myAsmName, AssemblyBuilderAccess.Run);
 

@@ -62,7 +62,7 @@ namespace EVDANO.Common
             i = 0;
             // A 0x0D byte ends the descriptor list; any other byte is the first byte of a
             // descriptor, so the reader steps back one byte before reading it whole.
-            while (binaryReader.ReadByte() != (byte)0x0D)
+            while (binaryReader.ReadByte() != 0x0D)
             {
                 fileStream.Seek(-1L, SeekOrigin.Current);
                 IO.Read(binaryReader, typeof(DbfRecordHeader), ref obj);
@@ -203,7 +203,6 @@ namespace EVDANO.Common
         public static DbfRecordHeader ConstructRecordHeader(string name, Type type)
         {
             DbfRecordHeader tempRecordHeader = defaultDbfRecordHeader;
-            int length = name.Length;
             SetColumnHeaderName(ref tempRecordHeader, name);
 
             if (type == typeof(int))
@@ -249,7 +248,6 @@ namespace EVDANO.Common
         public static DbfRecordHeader ConstructRecordHeader(string name, Type type,int recordLength)
         {
             DbfRecordHeader tempRecordHeader = defaultDbfRecordHeader;
-            int length = name.Length;
 
             SetColumnHeaderName(ref tempRecordHeader, name);
             // The width is cast to byte, so a value over 255 wraps around (300 becomes 44).
@@ -293,7 +291,6 @@ namespace EVDANO.Common
         public static DbfRecordHeader ConstructRecordHeader(string name, Type type, int recordLength,int recordPresision)
         {
             DbfRecordHeader tempRecordHeader = defaultDbfRecordHeader;
-            int length = name.Length;
 
             SetColumnHeaderName(ref tempRecordHeader, name);
             tempRecordHeader.RecordLength = (byte)recordLength;
@@ -414,7 +411,7 @@ namespace EVDANO.Common
             int numRecord = ((DbfHeader)obj).NumRecord;
             List<string> columns = new List<string>();
             i = 0;
-            while (binaryReader.ReadByte() != (byte)0x0D)
+            while (binaryReader.ReadByte() != 0x0D)
             {
                 fileStream.Seek(-1L, SeekOrigin.Current);
                 IO.Read(binaryReader, typeof(DbfRecordHeader), ref obj);

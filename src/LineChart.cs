@@ -110,14 +110,14 @@ namespace EVDANO.Common
             int maxValue = (int)(this.Series.TotalMaxValue);
             // The top is padded by a fifth of the max, at least 1, so the highest point stays off
             // the top edge; 47 gives 9 and a top of 56.
-            int intervalMaxValue = (int)(maxValue / 5);
+            int intervalMaxValue = maxValue / 5;
             if (intervalMaxValue == 0)
                 intervalMaxValue++;
 
             int minValue = (int)(this.Series.TotalMinValue);
             // The bottom is padded by a fifth of the min, and by -1 when that is zero; a min of 0
             // gives a bottom of -1, which keeps the range above zero when all values are 0.
-            int intervalMinValue = (int)(minValue / 5);
+            int intervalMinValue = minValue / 5;
             if (intervalMinValue == 0)
                 intervalMinValue--;
 

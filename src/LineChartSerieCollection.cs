@@ -102,7 +102,7 @@ namespace EVDANO.Common
             item.LineColor = this.LineColorTable[this.Count % this.LineColorTable.Count];
             item.PointColor = this.PointColorTable[this.Count % this.PointColorTable.Count];
             // Goes to the base list directly so the colour assignment runs only once per series.
-            base.Add((LineChartSerie)item);
+            base.Add(item);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace EVDANO.Common
             header.version = 3;//dbf
             header.HeaderLength = 97; //标题字节数
             header.RecordLength = 64;// 记录文件头的长度
-            header.LanguageDriverID = (byte)0x4D; //中文简体的代码页
+            header.LanguageDriverID = 0x4D; //中文简体的代码页
             header.NumRecord = numRecord; //要素个数--- 条目个数
 
 

@@ -33,7 +33,6 @@ namespace EVDANO.Common
         /// <returns>返回一个Type，可根据这个Type可以new出一个对象出来。</returns>
         public static Type AppendProperty(Type originType, List<KeyValuePair<string, Type>> props)
         {
-            AppDomain appDomain = AppDomain.CurrentDomain;
             AssemblyName assemblyName = new AssemblyName() { Name = "DynAsm_" + originType.Name };
             AssemblyBuilder assemblyBuilder = AssemblyBuilder.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Run);
             ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule("DynModuleFor_" + originType.Name);

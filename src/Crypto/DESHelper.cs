@@ -75,7 +75,7 @@ namespace EVDANO.Common.Crypto
                         cs.Close();
                     }
                 }
-                string str = HEXHelper.ByteToHex(ms.ToArray()); ;
+                string str = HEXHelper.ByteToHex(ms.ToArray());
 
                 ms.Close();
                 return str;
